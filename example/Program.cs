@@ -14,9 +14,9 @@ foreach (string arg in args)
     Host.Enter(arg.Split('=')[0], arg.Split('=')[1]);
     plugin.Run("Update");
 }
-PluginConfigurator pc = PluginConfigurator.configurators[Host.Guid];
+var pc = PluginConfigurator.configurators[Host.Guid];
 Console.WriteLine(pc.displayName + ", icon " + pc.iconUrl);
-foreach (ConfigField field in pc.rootPanel.fields.Values) Console.WriteLine($"  {field.displayName}: {field}");
+foreach (var field in pc.rootPanel.fields.Values) Console.WriteLine($"  {field.displayName}: {field}");
 Console.WriteLine($"Scale {player.transform.localScale.x}, feet {Host.Feet(player)}, camera {Camera.main.transform.lossyScale.x}, " +
     $"walk {player.walkSpeed}, jump {player.jumpPower}, wall jump {player.wallJumpPower}");
 Host.Slam(player);
@@ -33,7 +33,7 @@ public static class Host
 
     public static Plugin LoadPlugin() => new GameObject().AddComponent<Plugin>();
 
-    // A floor with its top at 0, the player on it and the camera its child.
+    // A floor with its top at 0; the player on it, the camera its child.
     public static NewMovement LoadScene()
     {
         SceneManager.LoadScene("Level");

@@ -47,7 +47,7 @@ namespace PluginConfig.API
             if (entry.CompareTo(min) >= 0 && entry.CompareTo(max) <= 0) onValueChange?.Invoke(value = entry);
         }
 
-        public override string ToString() => Convert.ToString(value, CultureInfo.InvariantCulture);
+        public override string ToString() => $"{value}";
     }
 }
 

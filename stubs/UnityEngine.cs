@@ -98,7 +98,6 @@ public abstract class Collider : Component
     public abstract Bounds bounds { get; }
 }
 
-// Of size 1, stretched by its transform.
 public class BoxCollider : Collider
 {
     internal static List<BoxCollider> scene = new();

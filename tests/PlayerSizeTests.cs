@@ -1,5 +1,5 @@
 /*
- * One test a job, joined as the example joins it; one class, as the stand-ins' state is static.
+ * One test a job, joined as the example joins it; one class, as the stand-ins are static.
  */
 using System;
 using System.IO;
@@ -32,7 +32,7 @@ public class PlayerSizeTests : IDisposable
     public void Load()
     {
         Assert.True(Harmony.HasAnyPatches(Host.Guid));
-        PluginConfigurator pc = PluginConfigurator.configurators[Host.Guid];
+        var pc = PluginConfigurator.configurators[Host.Guid];
         string icon = AppContext.BaseDirectory + "icon.png";
         Assert.Equal(("Player Size", "file:///" + icon), (pc.displayName, pc.iconUrl));
         Assert.Equal(["Enabled: True", "Player scale: 1", "Scale stats, with size: True"], pc.rootPanel.fields.Values.Select(f => f.displayName + ": " + f));
@@ -52,6 +52,9 @@ public class PlayerSizeTests : IDisposable
         Assert.Equal(1f, Plugin.CurrentScale);
         plugin.Run("Update");
         Assert.Equal((3f, 3f, 0f, 1f), (Plugin.CurrentScale, player.transform.localScale.x, Feet, Camera.main.transform.lossyScale.x));
+        player.transform.localScale = Vector3.one;
+        plugin.Run("Update");
+        Assert.Equal(1f, player.transform.localScale.x);
     }
 
     [Fact]
