@@ -22,7 +22,7 @@ internal static class FixSlamHeight
         RaycastHit hit;
         // The cast reaches at least 2 units, or half the collider height plus 1.
         if (Physics.Raycast(b.center, Vector3.down, out hit, Mathf.Max(b.extents.y + 1f, 2f),
-            (int)LayerMaskDefaults.Get(LMD.Environment), QueryTriggerInteraction.Ignore))
+            LayerMaskDefaults.Get(LMD.Environment), QueryTriggerInteraction.Ignore))
         {
             float gap = hit.distance - b.extents.y;
             // The gap is the space between the collider bottom and the ground; 0.05 more makes
