@@ -23,28 +23,28 @@ internal static class FixClippingBlockerScale
         if (Mathf.Abs(scale - 1f) < 0.001f) return true;
 
         // Points up, against gravity.
-        Vector3 gravDir = -PhysicsExtensions.GetGravityDirection(___rb);
+        Vector3 upDir = -PhysicsExtensions.GetGravityDirection(___rb);
         Vector3 worldPos = __instance.transform.TransformPoint(___col.center);
         // Distance from the centre to each hemisphere centre: height 2, radius 0.5 and scale 3
         // give 1.5.
-        float floorHitDst = (___col.height * 0.5f - ___col.radius) * scale;
-        Vector3 topPos = worldPos + gravDir * floorHitDst;
-        Vector3 botPos = worldPos - gravDir * floorHitDst;
+        float capOffset = (___col.height * 0.5f - ___col.radius) * scale;
+        Vector3 topPos = worldPos + upDir * capOffset;
+        Vector3 botPos = worldPos - upDir * capOffset;
 
         if (heavyFall && !___ceilingDetected && ___computedHeavyFallOffset > 0f)
-            topPos += gravDir * ___computedHeavyFallOffset;
+            topPos += upDir * ___computedHeavyFallOffset;
 
         float dst = Vector3.Distance(topPos, botPos);
         RaycastHit hit;
-        if (!Physics.Raycast(new Ray(topPos, -gravDir), out hit, dst, ___lmask, QueryTriggerInteraction.Ignore))
+        if (!Physics.Raycast(new Ray(topPos, -upDir), out hit, dst, ___lmask, QueryTriggerInteraction.Ignore))
             return false;
 
         float clipDepth = dst - hit.distance;
         if (clipDepth <= 0f) return false;
 
         // A flat floor pushes the body out by the full depth, a wall barely at all.
-        float angle = Mathf.Abs(Vector3.Dot(hit.normal, gravDir));
-        ___rb.position += gravDir * (clipDepth * angle);
+        float flatness = Mathf.Abs(Vector3.Dot(hit.normal, upDir));
+        ___rb.position += upDir * (clipDepth * flatness);
         return false;
     }
 }
