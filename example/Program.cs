@@ -11,7 +11,8 @@ NewMovement player = Host.LoadScene();
 plugin.Run("Update");
 foreach (string arg in args)
 {
-    Host.Enter(arg.Split('=')[0], arg.Split('=')[1]);
+    string[] entry = arg.Split('=');
+    Host.Enter(entry[0], entry[1]);
     plugin.Run("Update");
 }
 var pc = PluginConfigurator.configurators[Host.Guid];
